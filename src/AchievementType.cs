@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Groups achievements by kind.
+/// </summary>
+public enum AchievementType
+{
+    General,
+    Enemy,
+    Misc
+};

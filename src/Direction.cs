@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Order sets rotation: each value adds 90 degrees.
+/// </summary>
+public enum Direction
+{
+    ForwardLeft,
+    ForwardRight,
+    BackwardRight,
+    BackwardLeft
+};
