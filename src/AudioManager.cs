@@ -24,7 +24,7 @@ public class AudioManager : MonoBehaviour {
 
 	#region Changing Audio On The Fly
 
-	public static void PlayMusicTrack(string _trackName, bool _loop = false) {
+	public static void PlayMusicTrack(string _trackName = null, bool _loop = false) {
 		if(Instance == null || Instance.musicSource == null) {
 			return;
 		}

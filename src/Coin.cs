@@ -39,7 +39,6 @@ public class Coin : MonoBehaviour
             int oldScore = GameManager.Instance.coinsEarned;
             GameManager.Instance.coinsEarned += earnings;
             UIManager.UpdateScoreText(oldScore, GameManager.Instance.coinsEarned);
-            Trove.AddCurrency(earnings);
         }
     }
 }

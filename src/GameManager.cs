@@ -543,9 +543,9 @@ public class SpawnableEnemy {
     public SpawnableEnemy() { }
 
     public GameObject GetPrefab() {
-        if (enemy == null || enemy.tierInfo == null || enemy.tierInfo.Count <= 0)
+        if (enemy == null || enemy.tierInfo == null || tier < 0 || tier >= enemy.tierInfo.Count)
             return null;
 
-        return enemy.tierInfo[0].spawnPrefab;
+        return enemy.tierInfo[tier].spawnPrefab;
     }
 }

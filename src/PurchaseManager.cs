@@ -3,6 +3,10 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 
 public class PurchaseManager : MonoBehaviour, IStoreListener {
+    /// <summary>
+    /// Held once so the ids the buttons ask the store for always match the products listed with it.
+    /// </summary>
+    public const string PRODUCT_PREFIX = "com.examplestudio.troveball.";
     public static PurchaseManager Instance = null;
     public List<PremiumItem> availableProducts;
     Dictionary<string, PremiumItem> productDictionary = new Dictionary<string, PremiumItem>();

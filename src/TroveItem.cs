@@ -48,7 +48,7 @@ public class TroveItem {
     /// Uses itemSave.itemTiers for the lower tiers without a bounds check against _tier, so callers
     /// pass an index already in range.
     /// </summary>
-    public bool VerifyPrerequisites(int _tier) {
+    public bool VerifyPrerequisites(int _tier = 0) {
         if (itemSave == null || itemData == null) {
             return false;
         }

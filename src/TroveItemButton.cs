@@ -141,7 +141,7 @@ public class TroveItemButton : MonoBehaviour
                     // e.g. 199 gives 1.99. The store product id is the prefix plus the lowercased
                     // item name.
                     priceText.text = (_item.GetCost(tier)/100f).ToString("C");
-                    button.onClick.AddListener(() => { PurchaseManager.BuyProduct("com.zallavan.troveball." + _item.itemData.itemName.ToLower()); });
+                    button.onClick.AddListener(() => { PurchaseManager.BuyProduct(PurchaseManager.PRODUCT_PREFIX + _item.itemData.itemName.ToLower()); });
                 }
                 else
                 {

@@ -527,7 +527,7 @@ public class TroveMenu : UIMenu
         AudioManager.RequestSound("Menu Sound Button");
         // This class does not show a purchase result. The ad panels only change when
         // RefreshAdsMenu or a tab switch reads Trove.IsItemActive("Ad_Free") again.
-        PurchaseManager.BuyProduct("com.examplestudio.troveball.ad_free");
+        PurchaseManager.BuyProduct(PurchaseManager.PRODUCT_PREFIX + "ad_free");
     }
 
     public void CPRInfoButtonPressed()

@@ -1,0 +1,64 @@
+using UnityEngine;
+
+/// <summary>
+/// Switches a standard-shader material between its rendering modes at run time. The inspector does
+/// this through the shader's editor, which doesn't exist in a build, so every property and keyword
+/// that the editor would set is set here.
+/// </summary>
+public static class StandardShaderUtils
+{
+    public enum BlendMode { Opaque, Cutout, Fade, Transparent }
+
+    // Blend factors, as the shader's "_SrcBlend"/"_DstBlend" read them (the values of
+    // UnityEngine.Rendering.BlendMode).
+    const int BLEND_ZERO = 0;
+    const int BLEND_ONE = 1;
+    const int BLEND_SRC_ALPHA = 5;
+    const int BLEND_ONE_MINUS_SRC_ALPHA = 10;
+
+    // -1 gives the shader's own queue back; cutout draws after opaque geometry and the see-through
+    // modes in the transparent queue, so what lies behind them is drawn first.
+    const int QUEUE_FROM_SHADER = -1;
+    const int QUEUE_ALPHA_TEST = 2450;
+    const int QUEUE_TRANSPARENT = 3000;
+
+    public static void ChangeRenderMode(Material _standardShaderMaterial, BlendMode _blendMode)
+    {
+        switch (_blendMode)
+        {
+            case BlendMode.Opaque:
+                SetMode(_standardShaderMaterial, BLEND_ONE, BLEND_ZERO, true, null, QUEUE_FROM_SHADER);
+                break;
+            case BlendMode.Cutout:
+                SetMode(_standardShaderMaterial, BLEND_ONE, BLEND_ZERO, true, "_ALPHATEST_ON", QUEUE_ALPHA_TEST);
+                break;
+            case BlendMode.Fade:
+                // Fade scales the lighting with alpha too, so the object vanishes completely.
+                SetMode(_standardShaderMaterial, BLEND_SRC_ALPHA, BLEND_ONE_MINUS_SRC_ALPHA, false, "_ALPHABLEND_ON", QUEUE_TRANSPARENT);
+                break;
+            case BlendMode.Transparent:
+                // Premultiplied: highlights and reflections stay visible on a clear surface.
+                SetMode(_standardShaderMaterial, BLEND_ONE, BLEND_ONE_MINUS_SRC_ALPHA, false, "_ALPHAPREMULTIPLY_ON", QUEUE_TRANSPARENT);
+                break;
+        }
+    }
+
+    /// <summary>
+    /// The three alpha keywords exclude one another, so all are turned off before the mode's own one
+    /// (if any) is turned on. See-through modes don't write depth, so objects behind still draw.
+    /// </summary>
+    static void SetMode(Material _material, int _srcBlend, int _dstBlend, bool _zWrite, string _keyword, int _renderQueue)
+    {
+        _material.SetInt("_SrcBlend", _srcBlend);
+        _material.SetInt("_DstBlend", _dstBlend);
+        _material.SetInt("_ZWrite", _zWrite ? 1 : 0);
+        _material.DisableKeyword("_ALPHATEST_ON");
+        _material.DisableKeyword("_ALPHABLEND_ON");
+        _material.DisableKeyword("_ALPHAPREMULTIPLY_ON");
+        if (_keyword != null)
+        {
+            _material.EnableKeyword(_keyword);
+        }
+        _material.renderQueue = _renderQueue;
+    }
+}
