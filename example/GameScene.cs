@@ -147,7 +147,8 @@ public class GameScene
         Tile<FallSpace>("Fall", new Color(0.8f, 0.6f, 0.4f));
         Tile<PushSpace>("Push", new Color(0.4f, 0.6f, 1f)).randomizeDirection = true;
         Tile<SlipSpace>("Slip", new Color(0.6f, 0.9f, 1f));
-        Tile<LaunchSpace>("Launch", new Color(1f, 0.5f, 0.2f));
+        // Launch and Bonus animate through an Animator on the tile (the launch pad, the coin).
+        Tile<LaunchSpace>("Launch", new Color(1f, 0.5f, 0.2f)).gameObject.AddComponent<Animator>();
         Tile<BlinkSpace>("Blink", new Color(0.8f, 0.4f, 1f)).randomStart = true;
         Tile<GhostSpace>("Ghost", new Color(0.7f, 0.7f, 0.8f)).randomStart = true;
         Tile<WallSpace>("Wall", new Color(0.3f, 0.3f, 0.3f));
@@ -159,6 +160,7 @@ public class GameScene
 
         // The coin and the spikes sit where the ball rests, so landing on the tile meets them.
         BonusSpace bonus = Tile<BonusSpace>("Bonus", new Color(1f, 0.9f, 0.5f));
+        bonus.gameObject.AddComponent<Animator>();
         GameObject coin = Make("Coin", bonus.transform, typeof(BoxCollider), typeof(MeshRenderer));
         Place(coin, Vector3.up * 0.7f, 0.5f, new Color(1f, 0.8f, 0f));
         Set(bonus, "coin", coin.AddComponent<Coin>());
@@ -221,7 +223,7 @@ public class GameScene
         Item("Items/Bosses/", "BouncerBoss", ItemType.Boss, (bouncerBoss.gameObject, 500));
         Item("Items/Bosses/", "BursterBoss", ItemType.Boss, (bursterBoss.gameObject, 750));
         Item("Items/Bosses/", "ChomperBoss", ItemType.Boss, (chomper.gameObject, 1000))
-            .prerequisites.Add(new Prerequisite { item = items["Crusher"], tier = 0 });
+            .prerequisites.Add(new Prerequisite { item = items["Crusher"] });
     }
 
     /// <summary>
