@@ -1000,6 +1000,10 @@ public class GameScene
             "Run: ball at ({0:0.0}, {1:0.0}, {2:0.0}) on {3}; earned {4}, regions {5}; coins held {6}; {7}\n",
             position.x, position.y, position.z, tile != null ? tile.GetName() : "no tile", Game.coinsEarned,
             Game.numRegionsPassed, Trove.GetCurrency(), Game.gameOver ? "game over" : Game.gameRunning ? "running" : "ready"));
+        // Nothing is drawn, so the region's look is told by the camera's background and its foes.
+        Color background = Camera.GetComponent<UnityEngine.Camera>().backgroundColor;
+        text.Append(string.Format(CultureInfo.InvariantCulture, "Board: background ({0:0.00}, {1:0.00}, {2:0.00}); enemies {3}\n",
+            background.r, background.g, background.b, UnityEngine.Object.FindObjectsOfType<Enemy>().Length));
         return text.ToString();
     }
 
