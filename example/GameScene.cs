@@ -24,14 +24,7 @@ public class GameScene
     public GameManager Game { get; private set; }
     public PlayerController Player { get; private set; }
     public CameraManager Camera { get; private set; }
-    public UIManager UI { get; private set; }
-    public MainMenu MainMenu { get; private set; }
-    public TroveMenu TroveMenu { get; private set; }
-    public SettingsMenu SettingsMenu { get; private set; }
     public PlayingMenu PlayingMenu { get; private set; }
-    public GameOverMenu GameOverMenu { get; private set; }
-    public AchievementMenu AchievementMenu { get; private set; }
-    public AdvertisementMenu AdvertisementMenu { get; private set; }
     public MessageMenu MessageMenu { get; private set; }
 
     /// <summary>
@@ -79,6 +72,7 @@ public class GameScene
     AchievementUI achievementUIPrefab;
 
     Transform uiRoot;
+    UIManager ui;
 
     #endregion
 
@@ -208,7 +202,6 @@ public class GameScene
         ChomperBoss chomper = MakeEnemy<ChomperBoss>("ChomperBoss", new Color(0.2f, 0.5f, 0.2f), false, true);
         chomper.segmentDeathEffect = burst;
         chomper.projectilePrefab = goodShot;
-        chomper.segments = new List<Transform>();
         for (int i = 1; i <= 3; i++)
         {
             GameObject segment = Make("Segment" + i, chomper.transform, typeof(MeshRenderer));
@@ -387,7 +380,6 @@ public class GameScene
         data.itemName = _name;
         data.itemType = _type;
         data.numTiers = _tiers.Length;
-        data.tierInfo = new List<TierInformation>();
         foreach (var tier in _tiers)
         {
             data.tierInfo.Add(new TierInformation { spawnPrefab = tier.prefab, cost = tier.cost, iconFrames = new Texture[] { new Texture2D(1, 1) } });
@@ -407,8 +399,6 @@ public class GameScene
         region.minRows = 4;
         region.maxRows = 8;
         region.enemyList = new List<SpawnableEnemy>(_enemies ?? new SpawnableEnemy[0]);
-        region.subregions = new List<Region>();
-        region.spaces = new List<SpawnableSpace>();
         foreach (var space in _spaces)
         {
             region.spaces.Add(new SpawnableSpace { space = items[space.name], spawnRate = space.rate });
@@ -426,7 +416,7 @@ public class GameScene
         return new SpawnableEnemy { enemy = items[_name], tier = _tier, spawnRate = 0.3f, spawnLimit = 2 };
     }
 
-    AchievementData Goal(string _name, string _description, AchievementType _type, string _stat, int _goal, string _item = null, int _tier = 0)
+    AchievementData Goal(string _name, string _description, AchievementType _type, string _stat, int _goal, string _item = null)
     {
         AchievementData data = ScriptableObject.CreateInstance<AchievementData>();
         data.name = _name;
@@ -434,7 +424,7 @@ public class GameScene
         data.achievementDescription = _description;
         data.type = _type;
         data.sortOrder = achievementOrder++;
-        data.goals = new List<AchievementInfo> { new AchievementInfo { itemName = _item, tier = _tier, stat = _stat, goal = _goal } };
+        data.goals = new List<AchievementInfo> { new AchievementInfo { itemName = _item, stat = _stat, goal = _goal } };
         EngineHost.RegisterResource("Achievements/" + _name, data);
         return data;
     }
@@ -556,6 +546,8 @@ public class GameScene
         GameObject view = Make("Camera", rig.transform, typeof(UnityEngine.Camera));
         view.transform.localPosition = new Vector3(-4f, 9f, -4f);
         view.transform.localRotation = Quaternion.Euler(50f, 45f, 0f);
+        // White, as GameManager leaves it at game over, so the first run's colour fades in as later ones do.
+        view.GetComponent<UnityEngine.Camera>().backgroundColor = Color.white;
         Camera = view.AddComponent<CameraManager>();
         Transform bossHolder = Make("BossHolder", rig.transform).transform;
         bossHolder.localPosition = Space.UP * 8f;
@@ -593,19 +585,19 @@ public class GameScene
     {
         GameObject root = Make("UI", null, typeof(RectTransform));
         uiRoot = root.transform;
-        UI = root.AddComponent<UIManager>();
+        ui = root.AddComponent<UIManager>();
         // The backdrop between the menus and the board, faded out while playing.
-        Set(UI, "fadePanel", Panel("FadePanel", uiRoot, 1f));
-        Set(UI, "mainMenu", MainMenu = BuildMainMenu());
-        Set(UI, "troveMenu", TroveMenu = BuildTroveMenu());
-        Set(UI, "settingsMenu", SettingsMenu = BuildSettingsMenu());
-        Set(UI, "playingMenu", PlayingMenu = BuildPlayingMenu());
-        Set(UI, "gameOverMenu", GameOverMenu = BuildGameOverMenu());
-        Set(UI, "achievementMenu", AchievementMenu = BuildAchievementMenu());
-        AdvertisementMenu = MakeMenu<AdvertisementMenu>("Advertisement");
-        Text("Text", AdvertisementMenu.transform, "Advertisement");
-        Set(UI, "advertisementMenu", AdvertisementMenu);
-        Set(UI, "messageMenu", MessageMenu = BuildMessageMenu());
+        Set(ui, "fadePanel", Panel("FadePanel", uiRoot, 1f));
+        Set(ui, "mainMenu", BuildMainMenu());
+        Set(ui, "troveMenu", BuildTroveMenu());
+        Set(ui, "settingsMenu", BuildSettingsMenu());
+        Set(ui, "playingMenu", PlayingMenu = BuildPlayingMenu());
+        Set(ui, "gameOverMenu", BuildGameOverMenu());
+        Set(ui, "achievementMenu", BuildAchievementMenu());
+        AdvertisementMenu advertisement = MakeMenu<AdvertisementMenu>("Advertisement");
+        Text("Text", advertisement.transform, "Advertisement");
+        Set(ui, "advertisementMenu", advertisement);
+        Set(ui, "messageMenu", MessageMenu = BuildMessageMenu());
         root.SetActive(true);
     }
 
@@ -688,7 +680,7 @@ public class GameScene
             Set(menu, choice.field, button);
         }
 
-        MakeButton("Store", parent, "Rate Us", UI.OpenStorePage);
+        MakeButton("Store", parent, "Rate Us", ui.OpenStorePage);
         Set(menu, "backButton", MakeButton("Back", parent, "Back", menu.BackButtonPressed, false));
         Set(menu, "fadePanel", Panel("FadePanel", parent, 1f));
         return menu;
@@ -947,7 +939,7 @@ public class GameScene
             if (slider != null && slider.interactable && slider.name == _name)
             {
                 SliderEventHandler drag = slider.GetComponent<SliderEventHandler>();
-                PointerEventData data = new PointerEventData(null);
+                PointerEventData data = new PointerEventData();
                 drag.OnBeginDrag(data);
                 slider.value = _value;
                 drag.OnEndDrag(data);

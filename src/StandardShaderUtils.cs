@@ -7,31 +7,22 @@ using UnityEngine;
 /// </summary>
 public static class StandardShaderUtils
 {
-    public enum BlendMode { Opaque, Cutout, Fade, Transparent }
+    public enum BlendMode { Fade, Transparent }
 
     // Blend factors, as the shader's "_SrcBlend"/"_DstBlend" read them (the values of
     // UnityEngine.Rendering.BlendMode).
-    const int BLEND_ZERO = 0;
     const int BLEND_ONE = 1;
     const int BLEND_SRC_ALPHA = 5;
     const int BLEND_ONE_MINUS_SRC_ALPHA = 10;
 
-    // -1 gives the shader's own queue back; cutout draws after opaque geometry and the see-through
-    // modes in the transparent queue, so what lies behind them is drawn first.
-    const int QUEUE_FROM_SHADER = -1;
-    const int QUEUE_ALPHA_TEST = 2450;
+    // The see-through modes draw in the transparent queue, after opaque geometry, so what lies
+    // behind them is drawn first.
     const int QUEUE_TRANSPARENT = 3000;
 
     public static void ChangeRenderMode(Material _standardShaderMaterial, BlendMode _blendMode)
     {
         switch (_blendMode)
         {
-            case BlendMode.Opaque:
-                SetMode(_standardShaderMaterial, BLEND_ONE, BLEND_ZERO, true, null, QUEUE_FROM_SHADER);
-                break;
-            case BlendMode.Cutout:
-                SetMode(_standardShaderMaterial, BLEND_ONE, BLEND_ZERO, true, "_ALPHATEST_ON", QUEUE_ALPHA_TEST);
-                break;
             case BlendMode.Fade:
                 // Fade scales the lighting with alpha too, so the object vanishes completely.
                 SetMode(_standardShaderMaterial, BLEND_SRC_ALPHA, BLEND_ONE_MINUS_SRC_ALPHA, false, "_ALPHABLEND_ON", QUEUE_TRANSPARENT);

@@ -173,8 +173,7 @@ public class Trove : MonoBehaviour {
 
 	/// <summary>
 	/// Premium items are paid for in the store (PurchaseManager), so they take no coins; others are
-	/// charged only once TroveItem.Unlock has accepted the tier. Regions are refreshed after, since
-	/// an unlocked enemy can open them.
+	/// charged only once TroveItem.Unlock has accepted the tier.
 	/// </summary>
 	public static bool UnlockItem(string _itemName, int _tier = 0) {
 		TroveItem item = GetItem(_itemName);
@@ -190,7 +189,6 @@ public class Trove : MonoBehaviour {
 			Instance.currency -= cost;
 			AnalyticsUtil.ItemPurchased(item.itemData);
 		}
-		GameManager.UpdateAvailableRegions();
 		return true;
 	}
 

@@ -404,12 +404,17 @@ public class JobTests : GameTest
         Assert.DoesNotContain("[Message]", scene.Show());
     }
 
+    /// <summary>
+    /// A free tier starts active only in a new save: the player's switch is kept.
+    /// </summary>
     [Fact]
     public void ExitSavesAndQuitsAndTheNextStartReadsTheProgress()
     {
         Trove.AddCurrency(30);
         Trove.UnlockItem("Gold");
+        Trove.ActivateItem("Classic", 0, false);
         Trove.SetStat("games_played", 4);
+        Trove.AdjustStat("Bouncer", 1, "times_died_to", 2);
         scene.Wait(1f);
         scene.Click("Exit");
         scene.Wait(1f);
@@ -418,6 +423,8 @@ public class JobTests : GameTest
         Restart();
         Assert.Equal(5, Trove.GetCurrency());
         Assert.Equal(4, Trove.GetStat("games_played"));
+        Assert.Equal(2, Trove.GetStat("Bouncer", 1, "times_died_to"));
         Assert.True(Trove.IsItemActive("Gold"));
+        Assert.False(Trove.IsItemActive("Classic"));
     }
 }

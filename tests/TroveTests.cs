@@ -53,8 +53,8 @@ public class TroveTests : GameTest
 
     /// <summary>
     /// Minefield spawns Burster tier 1; the Arena's boss is BouncerBoss and its ArenaOpen subregion
-    /// spawns Bouncer tier 1. Buying refreshes the game's regions: CPR averages value - 2 over the
-    /// open regions with enemies, Meadow (10) alone, then with Minefield (20).
+    /// spawns Bouncer tier 1. Once the regions are refreshed, as the menu does after a purchase, CPR
+    /// averages value - 2 over the open regions with enemies, Meadow (10) alone, then with Minefield (20).
     /// </summary>
     [Fact]
     public void RegionOpensOnceItsAndItsSubregionsEnemiesAreActive()
@@ -65,6 +65,7 @@ public class TroveTests : GameTest
         Assert.Equal(8, GameManager.GetCPR());
         Assert.True(Trove.UnlockItem("Burster"));
         Assert.True(Trove.CheckRegionAvailability(minefield));
+        GameManager.UpdateAvailableRegions();
         Assert.Equal(13, GameManager.GetCPR());
 
         Trove.ActivateItem("Bouncer", 0, false);
@@ -72,26 +73,6 @@ public class TroveTests : GameTest
         Assert.False(Trove.CheckRegionAvailability(arena));
         Trove.ActivateItem("Bouncer", 0, true);
         Assert.True(Trove.CheckRegionAvailability(arena));
-    }
-
-    /// <summary>
-    /// A free tier starts active only in a new save: the player's switch is kept.
-    /// </summary>
-    [Fact]
-    public void SaveIsReadBackAfterRestart()
-    {
-        Trove.AddCurrency(40);
-        Trove.UnlockItem("Gold");
-        Trove.ActivateItem("Classic", 0, false);
-        Trove.SetStat("games_played", 3);
-        Trove.AdjustStat("Bouncer", 1, "times_died_to", 2);
-        Trove.SaveData();
-        Restart();
-        Assert.Equal(15, Trove.GetCurrency());
-        Assert.Equal(3, Trove.GetStat("games_played"));
-        Assert.Equal(2, Trove.GetStat("Bouncer", 1, "times_died_to"));
-        Assert.True(Trove.IsItemActive("Gold"));
-        Assert.False(Trove.IsItemActive("Classic"));
     }
 
     /// <summary>

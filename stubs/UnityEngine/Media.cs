@@ -15,35 +15,23 @@ namespace UnityEngine
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         readonly HashSet<string> keywords = new HashSet<string>();
-        int queue = -1;
 
-        public Shader shader { get; set; }
-
-        public Material(Shader shader) { this.shader = shader; }
+        public Material(Shader shader) { }
         public Material(Material source)
         {
             name = source.name;
-            shader = source.shader;
             floats = new Dictionary<string, float>(source.floats);
             colors = new Dictionary<string, Color>(source.colors);
             keywords = new HashSet<string>(source.keywords);
-            queue = source.queue;
+            renderQueue = source.renderQueue;
         }
 
         public Color color { get => colors.TryGetValue("_Color", out Color c) ? c : Color.white; set => colors["_Color"] = value; }
+        public int renderQueue { get; set; }
 
-        /// <summary>
-        /// -1 stands for the shader's own queue, the opaque one here.
-        /// </summary>
-        public int renderQueue { get => queue < 0 ? 2000 : queue; set => queue = value; }
-
-        public void SetFloat(string name, float value) => floats[name] = value;
-        public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
         public void SetInt(string name, int value) => floats[name] = value;
-        public int GetInt(string name) => (int)GetFloat(name);
         public void EnableKeyword(string keyword) => keywords.Add(keyword);
         public void DisableKeyword(string keyword) => keywords.Remove(keyword);
-        public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
     }
 
     /// <summary>
@@ -132,17 +120,11 @@ namespace UnityEngine
         }
 
         public void SetTrigger(int id) => triggers.Add(id);
-        public void SetTrigger(string name) => SetTrigger(StringToHash(name));
         public void ResetTrigger(int id) => triggers.Remove(id);
-        public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
         public void SetBool(int id, bool value) => bools[id] = value;
         public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
-        public bool GetBool(int id) => bools.TryGetValue(id, out bool v) && v;
-        public bool GetBool(string name) => GetBool(StringToHash(name));
         public void SetInteger(int id, int value) => ints[id] = value;
-        public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
         public int GetInteger(int id) => ints.TryGetValue(id, out int v) ? v : 0;
-        public int GetInteger(string name) => GetInteger(StringToHash(name));
     }
 
     public struct AnimatorStateInfo

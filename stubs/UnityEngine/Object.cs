@@ -26,7 +26,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => EngineHost.Clone(original, parent, position, rotation, false);
 
         public static void Destroy(Object obj, float t = 0f) => EngineHost.Destroy(obj, t);
-        public static void DestroyImmediate(Object obj) => EngineHost.DestroyNow(obj);
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object
@@ -53,7 +52,6 @@ namespace UnityEngine
         public Transform transform { get; }
         public bool activeInHierarchy => activeSelf && (transform.parentT is null || transform.parentT.go.activeInHierarchy);
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components) : this(name, components.Contains(typeof(RectTransform)))
         {
             foreach (Type t in components)
@@ -76,13 +74,11 @@ namespace UnityEngine
             EngineHost.ActivityChanged(this, was);
         }
 
-        public bool CompareTag(string tag) => this.tag == tag;
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type componentType) => EngineHost.Add(this, componentType);
         internal Component Find(Type type) => components.Find(type.IsInstanceOfType);
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
@@ -96,13 +92,11 @@ namespace UnityEngine
             found.AddRange(t.go.components.OfType<T>());
             foreach (Transform child in t.children) Collect(child, found, includeInactive);
         }
-        public T GetComponentInParent<T>() => GetComponentsInParent<T>().FirstOrDefault();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+        public T GetComponentInParent<T>()
         {
-            List<T> found = new List<T>();
             for (Transform t = transform; !(t is null); t = t.parentT)
-                if (includeInactive || t.go.activeInHierarchy) found.AddRange(t.go.components.OfType<T>());
-            return found.ToArray();
+                if (t.go.activeInHierarchy && t.go.GetComponent<T>() is T found) return found;
+            return default;
         }
     }
 
@@ -113,15 +107,13 @@ namespace UnityEngine
         public GameObject gameObject => go;
         public Transform transform => go.transform;
         public override string name { get => go.name; set => go.name = value; }
-        public string tag { get => go.tag; set => go.tag = value; }
+        public string tag => go.tag;
 
         public bool CompareTag(string tag) => go.tag == tag;
         public T GetComponent<T>() => go.GetComponent<T>();
-        public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => go.GetComponentsInParent<T>(includeInactive);
     }
 
     /// <summary>
@@ -189,7 +181,7 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta { get; set; }
-        public Rect rect => new Rect(0f, 0f, sizeDelta.x, sizeDelta.y);
+        public Rect rect => new Rect { height = sizeDelta.y };
     }
 
     public class Behaviour : Component
@@ -219,9 +211,7 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
@@ -234,7 +224,7 @@ namespace UnityEngine
     /// <summary>
     /// Holds only the length: the game reuses these, so the scheduler keeps each deadline.
     /// </summary>
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }

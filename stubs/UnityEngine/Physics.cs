@@ -46,9 +46,7 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform => collider?.transform;
     }
 
     public struct LayerMask
@@ -98,7 +96,7 @@ namespace UnityEngine
                     far = Mathf.Min(far, Mathf.Max(t1, t2));
                 }
                 if (near <= far && near >= 0f && near <= maxDistance)
-                    yield return new RaycastHit { collider = c, distance = near, point = origin + d * near };
+                    yield return new RaycastHit { collider = c, distance = near };
             }
         }
 

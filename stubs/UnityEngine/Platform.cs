@@ -16,7 +16,7 @@ namespace UnityEngine
         public static int height { get; internal set; } = 1920;
     }
 
-    public enum RuntimePlatform { OSXPlayer, IPhonePlayer, Android, LinuxPlayer }
+    public enum RuntimePlatform { OSXPlayer, IPhonePlayer, LinuxPlayer }
 
     public static class Application
     {
@@ -76,12 +76,6 @@ namespace UnityEngine
             S.ints.Remove(key);
             S.floats.Remove(key);
             S.strings.Remove(key);
-        }
-
-        public static void DeleteAll()
-        {
-            store = new Store();
-            Save();
         }
 
         public static void Save()

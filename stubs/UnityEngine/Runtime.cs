@@ -30,7 +30,6 @@ namespace UnityEngine
         public static bool QuitRequested { get; internal set; }
         public static bool BillingPays { get; set; }
         public static ShowResult AdResult { get; set; } = ShowResult.Skipped;
-        public static IEnumerable<GameObject> SceneObjects => objects.Where(g => !g.prefab).ToArray();
 
         #region Host calls
 
@@ -235,7 +234,6 @@ namespace UnityEngine
             }
             c.wait = c.routine.Current;
             if (c.wait is WaitForSeconds w) c.until = time + w.seconds;
-            else if (c.wait is IEnumerator nested) c.wait = StartCoroutine(c.owner, nested);
         }
 
         /// <summary>
@@ -249,8 +247,7 @@ namespace UnityEngine
                 if (c.owner.destroyed || c.owner.go.prefab || !c.owner.go.activeInHierarchy) c.done = true;
                 else if (c.frame < frame
                     && !(c.wait is WaitForSeconds && time < c.until - 1e-5)
-                    && !(c.wait is CustomYieldInstruction y && y.keepWaiting)
-                    && !(c.wait is Coroutine n && !n.done))
+                    && !(c.wait is CustomYieldInstruction y && y.keepWaiting))
                     Advance(c);
             }
             coroutines.RemoveAll(c => c.done);

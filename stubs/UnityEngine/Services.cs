@@ -52,12 +52,11 @@ namespace UnityEngine.Purchasing
         void InitiatePurchase(Product product);
     }
 
-    public interface IStoreExtension { }
     public interface IExtensionProvider
     {
-        T GetExtension<T>() where T : IStoreExtension;
+        T GetExtension<T>();
     }
-    public interface IAppleExtensions : IStoreExtension
+    public interface IAppleExtensions
     {
         void RestoreTransactions(Action<bool> callback);
     }
@@ -75,17 +74,16 @@ namespace UnityEngine.Purchasing
         public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) => new ConfigurationBuilder();
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products.Add(new Product(new ProductDefinition(id, type)));
+            products.Add(new Product(new ProductDefinition(id)));
             return this;
         }
     }
 
     public class ProductDefinition
     {
-        internal ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
+        internal ProductDefinition(string id) { this.id = id; }
 
         public string id { get; }
-        public ProductType type { get; }
     }
 
     public class Product
@@ -138,8 +136,8 @@ namespace UnityEngine.Purchasing
                 else listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
             }
 
-            public T GetExtension<T>() where T : IStoreExtension => this is T extension ? extension : default;
-            public void RestoreTransactions(Action<bool> callback) => callback(true);
+            public T GetExtension<T>() => this is T extension ? extension : default;
+            public void RestoreTransactions(Action<bool> callback) => callback(false);
         }
     }
 }
