@@ -133,6 +133,9 @@ public class AudioManager : MonoBehaviour {
 					}
 					yield return null;
 				}
+			} else {
+				// A missing track waits a frame, so a list with none that loads can't freeze the game.
+				yield return null;
 			}
 			trackCounter = (trackCounter + 1) % _trackList.Count;
 		}

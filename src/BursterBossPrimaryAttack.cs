@@ -6,10 +6,10 @@ public class BursterBossPrimaryAttack : StateMachineBehaviour {
     override public void OnStateEnter (Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
         Row lastRow = GameManager.GetLastRow();
 
-        // On odd-width rows, 75% of the time the boss takes index 1; otherwise it takes the left
-        // or right end.
+        // On odd-width rows, 75% of the time the boss takes the centre tile; otherwise it takes the
+        // left or right end.
         if (lastRow.width % 2 == 1 && Random.Range(0.0f, 1.0f) > 0.25f) {
-            space = lastRow.GetSpace(1);
+            space = lastRow.GetSpace(lastRow.width / 2);
         }
         else {
             switch (Random.Range(0, 2)) {
@@ -24,7 +24,7 @@ public class BursterBossPrimaryAttack : StateMachineBehaviour {
             }
         }
 
-        // Applies to every branch, including index 1.
+        // Applies to every branch, including the centre tile.
         animator.transform.position = space.transform.position + Vector3.up * 0.5f;
 
         // Clears stale triggers before setting new ones.

@@ -107,7 +107,7 @@ public abstract class Enemy : MonoBehaviour {
 		var rCount = renderers.Length;
 		Color[] colors = new Color[rCount];
 		for(int i = 0; i < rCount; i++) {
-			Material newMaterial = new Material(renderers[i].material);
+			Material newMaterial = renderers[i].material;
 			StandardShaderUtils.ChangeRenderMode(newMaterial, StandardShaderUtils.BlendMode.Transparent);
 			renderers[i].material = newMaterial;
 			colors[i] = newMaterial.color;
@@ -132,10 +132,12 @@ public abstract class Enemy : MonoBehaviour {
 			yield return null;
 		}
 
-		// Sets alpha to exactly 0, since the last loop step can leave it negative.
+		// Sets alpha to exactly 0, since the last loop step can leave it negative. The copies go with
+		// the enemy, as the engine frees none by itself.
 		for(int i = 0; i < rCount; i++) {
 			colors[i].a = 0;
 			renderers[i].material.color = colors[i];
+			Destroy(renderers[i].material);
 		}
 
 		GameManager.RemoveEnemy(this);

@@ -142,7 +142,7 @@ public class GameManager : MonoBehaviour {
 
         if (_divisor == 0) return 0;
 
-        return Mathf.RoundToInt(_avgValue / _divisor);
+        return Mathf.RoundToInt((float)_avgValue / _divisor);
     }
 
     public static void StartGame() {
@@ -155,7 +155,14 @@ public class GameManager : MonoBehaviour {
         if (game != null) StopCoroutine(game);
         AnalyticsUtil.GameStarted();
 
-        // Reset the game state
+        // Reset the game state; a Replay pressed while the last game's rows were still being removed
+        // leaves them listed, and enemies on them standing
+        rowList.Clear();
+        foreach (Enemy _enemy in enemies) {
+            if (_enemy != null)
+                Destroy(_enemy.gameObject);
+        }
+        enemies.Clear();
         lastRow = null;
         currentRow = null;
         rowIndex = 0;

@@ -77,7 +77,8 @@ public class PlayerProjectile : MonoBehaviour {
 		transform.position = startPos + Vector3.up * 2f;
 		startPos = transform.position;
 		timer = 0;
-		while(timer < SEEK_TIME) {
+		// A target destroyed on the way, say by another shot, ends the flight where it is.
+		while(timer < SEEK_TIME && target != null) {
 			timer += Time.deltaTime;
 			// Squaring eases in: a slow start that speeds up into the target. The target needs at
 			// least one child transform.
@@ -86,7 +87,9 @@ public class PlayerProjectile : MonoBehaviour {
 			yield return null;
 		}
 
-		target.Damage();
+		if(target != null) {
+			target.Damage();
+		}
 		
 		if(deathEffect != null) {
 			GameObject death = Instantiate(deathEffect.gameObject, transform.position, Quaternion.identity);

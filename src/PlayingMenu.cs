@@ -212,8 +212,9 @@ public class PlayingMenu : UIMenu
 				break;
 		}
 
-		// A new routine starts on every call, so one already running keeps writing the text
-		// alongside it.
+		// One still running is stopped, so only the new routine writes the text.
+		if (scoreAnimateRoutine != null)
+			StopCoroutine(scoreAnimateRoutine);
 		scoreAnimateRoutine = StartCoroutine(ScoreTextAnimate(_oldScore));
 	}
 

@@ -67,7 +67,7 @@ public abstract class Space : MonoBehaviour {
         }
         if (mrs != null) {
             for (int i = 0; i < mrs.Length; i++) {
-                mrs[i].material = originalMats[i];
+                mrs[i].material = new Material(originalMats[i]);
                 mrs[i].material.color = originalColors[i];
             }
         }

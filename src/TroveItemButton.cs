@@ -118,8 +118,9 @@ public class TroveItemButton : MonoBehaviour
 
         if(anim == null)
         {
-            // Fetched again in case SetState runs before Awake.
+            // Fetched again in case SetState runs before Awake, with the button Awake would fetch.
             anim = GetComponent<Animator>();
+            button = GetComponent<Button>();
         }
 
         // The enum's numeric values must match the animator's State values.

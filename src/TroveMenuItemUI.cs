@@ -103,12 +103,16 @@ public class TroveMenuItemUI : MonoBehaviour
 
         frames = item.itemData.tierInfo[item.GetMaxTier()].iconFrames;
 
-        // Effect items keep whatever material they already have here; it is not reloaded.
+        // As in Setup, so an effect whose prerequisites are met since shows its own material.
         if (!item.VerifyPrerequisites())
         {
             icon.material = hiddenMaterial;
         }
-        else if (item.itemData.itemType != ItemType.Effect)
+        else if (item.itemData.itemType == ItemType.Effect)
+        {
+            icon.material = Resources.Load("Materials/" + item.itemData.itemName, typeof(Material)) as Material;
+        }
+        else
         {
             icon.material = null;
         }

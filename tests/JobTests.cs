@@ -1,7 +1,12 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// One test per job of the game, driven through the start's scene as a player would drive it.
@@ -143,7 +148,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void ARunHopsLaysRowsAheadDropsThemBehindAndEndsOnTheGameOverScreen()
+    public async Task ARunHopsLaysRowsAheadDropsThemBehindAndEndsOnTheGameOverScreen()
     {
         StartRun();
         Trove.SetStat("highscore", 0);
@@ -164,6 +169,13 @@ public class JobTests : GameTest
         Assert.True(scene.Player.transform.position.y < 0.7f);
         Assert.Contains(Lines("Regions", "1", "Earned", "51", "Highscore", "51"), scene.Show());
         Assert.Contains("earned 51, regions 1; coins held 51; game over", scene.Show());
+
+        // A playlist none of whose tracks loads waits a frame between tries, so the game runs on.
+        await Task.Run(() =>
+        {
+            AudioManager.Instance.PlayMusicPlaylist(new List<string> { "Missing" });
+            scene.Wait(4f);
+        }).WaitAsync(TimeSpan.FromSeconds(30));
     }
 
     [Fact]
@@ -274,6 +286,16 @@ public class JobTests : GameTest
         boss.AnimationDeath();
         Assert.False(boss.gameObject.activeSelf);
         Assert.Equal(1, Trove.GetStat("BouncerBoss", 0, "times_defeated"));
+
+        // The ball touches the Burster Boss's green shot, which flies at the boss; the boss is gone
+        // before it gets there, and the shot bursts all the same.
+        PlayerProjectile shot = Object.Instantiate(((BursterBoss)burster).goodProjectile);
+        shot.transform.position = scene.Player.transform.position;
+        shot.Setup(Vector3.zero, burster);
+        scene.Wait(0.6f);
+        Object.Destroy(burster.gameObject);
+        scene.Wait(0.6f);
+        Assert.True(shot == null);
     }
 
     [Fact]
@@ -297,6 +319,18 @@ public class JobTests : GameTest
         Assert.Equal(50, Trove.GetCurrency());
         Open("Home");
         Assert.Contains("UI: Menu\n[MainMenu]\n  button Play: \"Play\"", scene.Show());
+
+        // At four frames a second Replay is up before the old rows and their enemies are all taken
+        // away; the next run still lays a board of its own, with none of them on it.
+        StartRun();
+        Spawn("Enemies/Burster", 0, 19);
+        scene.Tap(false);
+        for (int i = 0; i < 100 && !scene.Click("Replay"); i++)
+            EngineHost.Step(0.25f);
+        for (int i = 0; i < 8; i++)
+            EngineHost.Step(0.25f);
+        Assert.Equal(GameManager.RENDER_LENGTH, scene.Game.rowList.Count);
+        Assert.Empty(Object.FindObjectsOfType<Enemy>());
     }
 
     [Theory]
@@ -319,6 +353,8 @@ public class JobTests : GameTest
     public void TheTroveSellsActivatesAndUsesItems()
     {
         Trove.AddCurrency(200);
+        // Vintage is shown hidden until Heatwave is bought.
+        Data("Effects/Vintage").prerequisites.Add(new Prerequisite { item = Data("Effects/Heatwave") });
         scene.Wait(1f);
         Open("Trove");
         string shown = scene.Show();
@@ -341,8 +377,21 @@ public class JobTests : GameTest
 
         Open("Effects");
         Assert.Contains(Lines("Effects", "Heatwave") + "\n  button Tier1 1 (Heatwave, Available): \"100 Coins\"", scene.Show());
+        TroveMenuItemUI vintage = Object.FindObjectsOfType<TroveMenuItemUI>().Single(r => r.GetComponentInChildren<TextMeshProUGUI>().text == "Vintage");
         Answer("Tier1", "Confirm");
         Assert.Contains("\"Coins:  0\"", scene.Show());
+        Assert.Same(Resources.Load("Materials/Vintage"), vintage.GetComponentInChildren<RawImage>().material);
+
+        // A row set up before its Awake, as under a parent not yet active, still takes its clicks.
+        vintage.gameObject.SetActive(false);
+        TroveItemButton early = Object.Instantiate(vintage.gameObject).GetComponentInChildren<TroveItemButton>(true);
+        vintage.gameObject.SetActive(true);
+        early.Setup(Trove.GetTroveItems().Single(i => i.itemData.itemName == "Retro"), 0);
+        early.GetComponent<Button>().onClick.Invoke();
+        scene.Wait(0.5f);
+        Assert.Contains("[Message]\n  \"Not enough coins!\"", scene.Show());
+        scene.Click("OK");
+        scene.Wait(1f);
         Open("Back");
         StartRun();
         Assert.True(scene.Game.heatwaveEffect.enabled);

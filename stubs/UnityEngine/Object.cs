@@ -100,12 +100,18 @@ namespace UnityEngine
         }
     }
 
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
+    }
+
     public class Component : Object
     {
         internal GameObject go;
 
         public GameObject gameObject => go;
-        public Transform transform => go.transform;
+        // As in the engine, a destroyed component's transform can't be reached.
+        public Transform transform => destroyed ? throw new MissingReferenceException(GetType().Name + " has been destroyed.") : go.transform;
         public override string name { get => go.name; set => go.name = value; }
         public string tag => go.tag;
 
