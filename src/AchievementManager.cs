@@ -34,8 +34,7 @@ public class AchievementManager : MonoBehaviour {
 	#endregion
 
 	void LoadAchievements() {
-		var Data = Resources.LoadAll<AchievementData>("Achievements/");
-		foreach(AchievementData datum in Data) {
+		foreach(AchievementData datum in Resources.LoadAll<AchievementData>("Achievements/")) {
 			// Dictionary.Add throws if two assets share an achievementName.
 			achievements.Add(datum.achievementName, new Achievement(datum));
 		}

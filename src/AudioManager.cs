@@ -211,7 +211,6 @@ public class AudioManager : MonoBehaviour {
 
 	public static AudioClip ShootSound {
 		get { return Instance.shootSound; }
-		set { }
 	}
 
 	public static void AdjustMusicVolume(float _volume) {

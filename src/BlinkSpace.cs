@@ -18,7 +18,7 @@ public class BlinkSpace : Space
         steppable = true;
     }
 
-    System.Collections.IEnumerator Fade()
+    IEnumerator Fade()
     {
         MeshRenderer mr = gameObject.GetComponent<MeshRenderer>();
         // The material is copied so changing its alpha leaves shared materials untouched.

@@ -51,7 +51,7 @@ public class BouncerBoss : Enemy
 
     public void StartDeath()
     {
-        GameObject go = (GameObject)Instantiate(deathStartEffect, transform);
+        GameObject go = Instantiate(deathStartEffect, transform);
         // Needs at least one child transform.
         go.transform.position = transform.GetChild(0).position;
     }
@@ -64,7 +64,7 @@ public class BouncerBoss : Enemy
             // i = 0..3 gives yaws of 0, 90, 180 and 270 degrees around Y; each bouncer's direction
             // uses the same yaw.
             Vector3 offset = transform.position + Quaternion.Euler(0f, 90f * i, 0) * (Space.UP * 0.5f);
-            GameObject go = (GameObject)Instantiate(spawnEnemy.gameObject, offset, Quaternion.identity);
+            GameObject go = Instantiate(spawnEnemy.gameObject, offset, Quaternion.identity);
             BouncerTier2 bouncer = go.GetComponent<BouncerTier2>();
             if (bouncer != null)
             {

@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Random = UnityEngine.Random;
 
 public class ChomperBoss : Enemy
 {
@@ -13,17 +11,16 @@ public class ChomperBoss : Enemy
 
     Animator anim;
 
-    // Methods
     void Awake()
     {
-        this.anim = base.GetComponent<Animator>();
+        anim = GetComponent<Animator>();
     }
 
     public override void Setup(Row _spawnRow, EnemyInfo _info)
     {
-        this.info = _info;
-        base.transform.parent = GameManager.Instance.bossHolder;
-        base.transform.localPosition = Vector3.zero;
+        info = _info;
+        transform.parent = GameManager.Instance.bossHolder;
+        transform.localPosition = Vector3.zero;
     }
 
     public void SpawnProjectile(float _direction)
@@ -59,9 +56,9 @@ public class ChomperBoss : Enemy
 
     public override void Damage()
     {
-        if (this.anim != null)
+        if (anim != null)
         {
-            this.anim.SetTrigger(AnimUtil.GetState("Damaged"));
+            anim.SetTrigger(AnimUtil.GetState("Damaged"));
         }
     }
 

@@ -1,6 +1,4 @@
-using System;
 using UnityEngine;
-using Random = UnityEngine.Random;
 
 public class CrusherTier1 : Enemy
 {
@@ -17,19 +15,18 @@ public class CrusherTier1 : Enemy
 
     Animator anim;
 
-    // Methods
     public void Awake()
     {
-        this.anim = base.GetComponent<Animator>();
+        anim = GetComponent<Animator>();
     }
 
     public override void Setup(Row _spawnRow, EnemyInfo _info)
     {
-        this.info = _info;
+        info = _info;
 
         if (master == null) master = this;
 
-        base.transform.position = _spawnRow.GetSpace(Random.Range(0, _spawnRow.width)).transform.position + Vector3.up * 0.55f;
+        transform.position = _spawnRow.GetSpace(Random.Range(0, _spawnRow.width)).transform.position + Vector3.up * 0.55f;
     }
 
     void Update()
@@ -38,7 +35,7 @@ public class CrusherTier1 : Enemy
         if (go)
         {
             // go stays true for a single frame, so every crusher triggers on the same frame.
-            this.anim.SetTrigger(AnimUtil.GetState("Go"));
+            anim.SetTrigger(AnimUtil.GetState("Go"));
         }
     }
 
@@ -57,7 +54,7 @@ public class CrusherTier1 : Enemy
 
             if (timer > 2f)
             {
-                rotation = Quaternion.Euler(Vector3.up * (float)Random.Range(0, 4) * 90f);
+                rotation = Quaternion.Euler(Vector3.up * Random.Range(0, 4) * 90f);
                 go = true;
 
                 timer = 0f;
@@ -99,7 +96,7 @@ public class CrusherTier1 : Enemy
     {
         if (master == this) master = null;
 
-        this.anim.speed = 0f;
+        anim.speed = 0f;
 
         base.Death(_fall);
     }

@@ -75,7 +75,7 @@ public abstract class Enemy : MonoBehaviour {
 
 		if(isBoss) {
 			// Boss defeats are always recorded under tier 0.
-			Trove.AdjustStat(info.name, 0, "times_defeated", 1);
+			Trove.AdjustStat(info.name, (int)Trove.StatType.BOSS, "times_defeated", 1);
 		}
 
 		if(!_fall) {

@@ -16,7 +16,7 @@ public class FallSpace : Space
         StartCoroutine(ShakeAndFall());
     }
 
-    System.Collections.IEnumerator ShakeAndFall()
+    IEnumerator ShakeAndFall()
     {
         // Shakes on one random axis, X or Z.
         Vector3 rotateAxis = Random.Range(0, 2) == 0 ? Vector3.right : Vector3.forward;

@@ -82,7 +82,6 @@ public class GameManager : MonoBehaviour {
 
             gameOver = true;
 
-            Application.targetFrameRate = 300;
             Application.targetFrameRate = 60;
 
             AnalyticsUtil.GameOpened();
@@ -389,7 +388,7 @@ public class GameManager : MonoBehaviour {
             _totalWeight += _region.spawnRate;
         }
 
-        float _weightedIndex = UnityEngine.Random.Range(0f, _totalWeight);
+        float _weightedIndex = Random.Range(0f, _totalWeight);
         float _runningTotal = 0f;
 
         foreach (Region _region in regionAvailableList) {

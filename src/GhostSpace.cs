@@ -32,7 +32,7 @@ public class GhostSpace : Space
         fadeRoutine = StartCoroutine(Fade());
     }
 
-    System.Collections.IEnumerator Fade()
+    IEnumerator Fade()
     {
         float timer = 0;
         if (randomStart)

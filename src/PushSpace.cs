@@ -21,16 +21,16 @@ public class PushSpace : Space
 
         switch (moveDirection)
         {
-            case (Direction.ForwardLeft):
+            case Direction.ForwardLeft:
                 direction = Vector3.forward;
                 break;
-            case (Direction.ForwardRight):
+            case Direction.ForwardRight:
                 direction = Vector3.right;
                 break;
-            case (Direction.BackwardRight):
+            case Direction.BackwardRight:
                 direction = -Vector3.forward;
                 break;
-            case (Direction.BackwardLeft):
+            case Direction.BackwardLeft:
                 direction = -Vector3.right;
                 break;
         }

@@ -40,8 +40,7 @@ public class SpaceManager : MonoBehaviour {
         if (Instance == null || Instance.rowPool == null) {
             return null;
         }
-        Row row = Instance.rowPool.Get();
-        return row;
+        return Instance.rowPool.Get();
     }
 
     public static void PutRow(Row _row) {
@@ -56,8 +55,7 @@ public class SpaceManager : MonoBehaviour {
         if (Instance == null || Instance.regionBarrierPool == null) {
             return null;
         }
-        RegionBarrier barrier = Instance.regionBarrierPool.Get();
-        return barrier;
+        return Instance.regionBarrierPool.Get();
     }
 
     public static void PutRegionBarrier(RegionBarrier _barrier) {
@@ -79,8 +77,7 @@ public class SpaceManager : MonoBehaviour {
         if (!Instance.spacePools.TryGetValue(_id, out pool)) {
             return null;
         }
-        Space space = pool.Get();
-        return space;
+        return pool.Get();
     }
 
     public static void Put(Space _space, string _id) {
