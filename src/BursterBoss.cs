@@ -5,10 +5,10 @@ public class BursterBoss : Enemy {
     private Transform boss;
     private Animator anim;
     
-    private bool check;
+    private bool inVolley;
     // Which cannons will have a random projectile
-    private int rand = -1;
-    private int count = -1;
+    private int goodShotIndex = -1;
+    private int shotIndex = -1;
 
     public List<Vector3> cannonDirections;
 
@@ -56,21 +56,21 @@ public class BursterBoss : Enemy {
         // Single-side shots form a volley; a both-sides shot ends the volley, so the next
         // single-side shot picks a new index.
         if ((_first && !_second) || (_second && !_first)) {
-            if (!check) {
-                check = true;
+            if (!inVolley) {
+                inVolley = true;
                 // Index 0–6; if the volley has fewer shots, the player projectile never fires.
-                rand = Random.Range(0, 7);
-                count = -1;
+                goodShotIndex = Random.Range(0, 7);
+                shotIndex = -1;
             }
 
-            count++;
+            shotIndex++;
         }
         else {
-            check = false;
+            inVolley = false;
         }
 
         if (_first) {
-            if (check && rand == count) {
+            if (inVolley && goodShotIndex == shotIndex) {
                 GameObject fire = Instantiate(goodProjectile.gameObject, null);
                 // Direction is rotated by the boss's yaw and the shot spawns 0.9 units out so it
                 // clears the body.
@@ -89,7 +89,7 @@ public class BursterBoss : Enemy {
         }
 
         if (_second) {
-            if (check && rand == count) {
+            if (inVolley && goodShotIndex == shotIndex) {
                 GameObject fire = Instantiate(goodProjectile.gameObject, null);
                 // The second side fires in the opposite direction to the first.
                 Vector3 dir = Quaternion.Euler(0, boss.rotation.eulerAngles.y, 0) * -cannonDirections[_cannon].normalized;

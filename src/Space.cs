@@ -155,13 +155,13 @@ public abstract class Space : MonoBehaviour {
         float bobTime = 0.5f;
         float timer = bobTime;
         Vector3 startPos = transform.position;
-        bool check = false;
+        bool neighboursBobbed = false;
         while (timer > 0f) {
             timer -= Time.deltaTime;
 
             // Neighbours are triggered once, after 20% of the bob (0.1 s), which makes the wave
             // travel outward instead of every square moving together.
-            if (!check && timer < 0.8f * bobTime) {
+            if (!neighboursBobbed && timer < 0.8f * bobTime) {
                 for (int i = 0; i < 4; i++) {
                     // Casts one unit along +X, +Z, -X and -Z from the start position to find
                     // adjacent squares.
@@ -176,7 +176,7 @@ public abstract class Space : MonoBehaviour {
                         }
                     }
                 }
-                check = true;
+                neighboursBobbed = true;
             }
             // The cos curve starts and ends at zero offset and dips to 2 * bobAmount (0.5 units)
             // below the start at the midpoint.
