@@ -157,11 +157,7 @@ public class GameManager : MonoBehaviour {
         // Reset the game state; a Replay pressed while the last game's rows were still being removed
         // leaves them listed, and enemies on them standing
         rowList.Clear();
-        foreach (Enemy _enemy in enemies) {
-            if (_enemy != null)
-                Destroy(_enemy.gameObject);
-        }
-        enemies.Clear();
+        RemoveAllEnemies();
         lastRow = null;
         currentRow = null;
         rowIndex = 0;
@@ -347,14 +343,18 @@ public class GameManager : MonoBehaviour {
         rowList.Clear();
 
         // Remove any enemies
+        RemoveAllEnemies();
+        
+        // Reset the game
+        game = null;
+    }
+
+    private void RemoveAllEnemies () {
         foreach (Enemy _enemy in enemies) {
             if (_enemy != null && _enemy.gameObject != null)
                 Destroy(_enemy.gameObject);
         }
         enemies.Clear();
-        
-        // Reset the game
-        game = null;
     }
 
     private void SetNewRegion () {

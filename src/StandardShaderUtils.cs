@@ -25,31 +25,29 @@ public static class StandardShaderUtils
         {
             case BlendMode.Fade:
                 // Fade scales the lighting with alpha too, so the object vanishes completely.
-                SetMode(_standardShaderMaterial, BLEND_SRC_ALPHA, BLEND_ONE_MINUS_SRC_ALPHA, false, "_ALPHABLEND_ON", QUEUE_TRANSPARENT);
+                SetMode(_standardShaderMaterial, BLEND_SRC_ALPHA, "_ALPHABLEND_ON");
                 break;
             case BlendMode.Transparent:
                 // Premultiplied: highlights and reflections stay visible on a clear surface.
-                SetMode(_standardShaderMaterial, BLEND_ONE, BLEND_ONE_MINUS_SRC_ALPHA, false, "_ALPHAPREMULTIPLY_ON", QUEUE_TRANSPARENT);
+                SetMode(_standardShaderMaterial, BLEND_ONE, "_ALPHAPREMULTIPLY_ON");
                 break;
         }
     }
 
     /// <summary>
-    /// The three alpha keywords exclude one another, so all are turned off before the mode's own one
-    /// (if any) is turned on. See-through modes don't write depth, so objects behind still draw.
+    /// Both modes blend over what lies behind by one minus alpha. The three alpha keywords exclude
+    /// one another, so all are turned off before the mode's own one is turned on. See-through modes
+    /// don't write depth, so objects behind still draw.
     /// </summary>
-    static void SetMode(Material _material, int _srcBlend, int _dstBlend, bool _zWrite, string _keyword, int _renderQueue)
+    static void SetMode(Material _material, int _srcBlend, string _keyword)
     {
         _material.SetInt("_SrcBlend", _srcBlend);
-        _material.SetInt("_DstBlend", _dstBlend);
-        _material.SetInt("_ZWrite", _zWrite ? 1 : 0);
+        _material.SetInt("_DstBlend", BLEND_ONE_MINUS_SRC_ALPHA);
+        _material.SetInt("_ZWrite", 0);
         _material.DisableKeyword("_ALPHATEST_ON");
         _material.DisableKeyword("_ALPHABLEND_ON");
         _material.DisableKeyword("_ALPHAPREMULTIPLY_ON");
-        if (_keyword != null)
-        {
-            _material.EnableKeyword(_keyword);
-        }
-        _material.renderQueue = _renderQueue;
+        _material.EnableKeyword(_keyword);
+        _material.renderQueue = QUEUE_TRANSPARENT;
     }
 }

@@ -41,18 +41,7 @@ public class TroveMenuItemUI : MonoBehaviour
         icon.rectTransform.sizeDelta = Vector2.one * Screen.width * 0.3f;
         frames = item.itemData.tierInfo[item.GetMaxTier()].iconFrames;
 
-        if (!item.VerifyPrerequisites())
-        {
-            icon.material = hiddenMaterial;
-        }
-        else if (item.itemData.itemType == ItemType.Effect)
-        {
-            icon.material = Resources.Load("Materials/" + item.itemData.itemName, typeof(Material)) as Material;
-        }
-        else
-        {
-            icon.material = null;
-        }
+        UpdateIconMaterial();
 
         itemName.text = _item.itemData.itemName;
         layout.minHeight = _height;
@@ -103,7 +92,12 @@ public class TroveMenuItemUI : MonoBehaviour
 
         frames = item.itemData.tierInfo[item.GetMaxTier()].iconFrames;
 
-        // As in Setup, so an effect whose prerequisites are met since shows its own material.
+        // Chosen again, so an effect whose prerequisites have been met since Setup shows its own material.
+        UpdateIconMaterial();
+    }
+
+    void UpdateIconMaterial()
+    {
         if (!item.VerifyPrerequisites())
         {
             icon.material = hiddenMaterial;

@@ -104,11 +104,6 @@ public class BoardTests : GameTest
         Assert.Contains("ball at (9.0, 0.7, 10.0) on Normal; earned 1, regions 1;", scene.Show());
     }
 
-    static ItemData Item(string _path)
-    {
-        return (ItemData)Resources.Load("Items/" + _path, typeof(ItemData));
-    }
-
     static Region MakeRegion(RowMode _mode, params (string name, float rate)[] _spaces)
     {
         Region region = new GameObject("Region").AddComponent<Region>();

@@ -45,6 +45,14 @@ public abstract class GameTest : IDisposable
         scene.Wait(1.5f);
     }
 
+    /// <summary>
+    /// An item's data as the start registers it, under Items/.
+    /// </summary>
+    protected static ItemData Item(string _path)
+    {
+        return (ItemData)Resources.Load("Items/" + _path, typeof(ItemData));
+    }
+
     public void Dispose()
     {
         EngineHost.Reset();

@@ -58,11 +58,6 @@ public class JobTests : GameTest
         return "\"" + string.Join("\"\n  \"", _texts) + "\"";
     }
 
-    static ItemData Data(string _path)
-    {
-        return (ItemData)Resources.Load("Items/" + _path, typeof(ItemData));
-    }
-
     /// <summary>
     /// Lays a tile in place of tile _index of row _row, as Region.SpawnRow lays one, with Push and
     /// Blink made predictable, and waits for it to grow in.
@@ -81,7 +76,7 @@ public class JobTests : GameTest
             blink.randomStart = false;
         tile.gameObject.SetActive(true);
         row.SetSpace(_index, tile);
-        tile.Setup(new SpawnableSpace { space = Data("Spaces/" + _name) }, row);
+        tile.Setup(new SpawnableSpace { space = Item("Spaces/" + _name) }, row);
         scene.Wait(0.6f);
         return tile;
     }
@@ -91,7 +86,7 @@ public class JobTests : GameTest
     /// </summary>
     Enemy Spawn(string _path, int _tier, int _row)
     {
-        ItemData data = Data(_path);
+        ItemData data = Item(_path);
         Enemy enemy = Object.Instantiate(data.tierInfo[_tier].spawnPrefab).GetComponent<Enemy>();
         enemy.Setup(scene.Game.rowList[_row], new EnemyInfo { name = data.itemName, tier = _tier });
         GameManager.AddEnemy(enemy);
@@ -354,7 +349,7 @@ public class JobTests : GameTest
     {
         Trove.AddCurrency(200);
         // Vintage is shown hidden until Heatwave is bought.
-        Data("Effects/Vintage").prerequisites.Add(new Prerequisite { item = Data("Effects/Heatwave") });
+        Item("Effects/Vintage").prerequisites.Add(new Prerequisite { item = Item("Effects/Heatwave") });
         scene.Wait(1f);
         Open("Trove");
         string shown = scene.Show();
